@@ -188,6 +188,10 @@ namespace Momentum.Tests
             float fullJump = Jump(screen, 20, Keys.Space);
             Assert.True(shortJump > 0 && fullJump > shortJump);
             Assert.Equal(fullJump, Jump(screen, 40, Keys.W));
+            // Pressing again in the air after a release adds nothing.
+            Step(screen, 3, Keys.W);
+            Step(screen, 1);
+            Assert.Equal(shortJump, Jump(screen, 5, Keys.W));
         }
 
         [Fact]

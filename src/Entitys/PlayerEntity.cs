@@ -35,8 +35,9 @@ namespace Momentum.Entitys
         public float Accelleration { get; set; }
 
         /// <summary>
-        /// Holding jump longer gives a higher jump until holdTime reaches MSMAX. holdTime resets
-        /// only on landing on a block.
+        /// Holding jump longer gives a higher jump until holdTime reaches MSMAX. Releasing jump, or
+        /// not holding it, counts as in the air until the next landing on a block, which also
+        /// resets holdTime.
         /// </summary>
         public void Movement(GameTime gametime)
         {
@@ -47,6 +48,10 @@ namespace Momentum.Entitys
                     this.Velocity.Y += (-JUMPSPEED * (float)gametime.ElapsedGameTime.TotalSeconds);
                     holdTime += (float)gametime.ElapsedGameTime.TotalSeconds;
                 }
+            }
+            else
+            {
+                inAir = true;
             }
 
             if (Keyboard.GetState().IsKeyDown(Keys.A))
