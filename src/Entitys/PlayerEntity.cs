@@ -74,14 +74,14 @@ namespace Momentum.Entitys
         /// Order matters: input, then gravity, then collision checks against this frame's velocity,
         /// then integration. Collisions are resolved before the position moves.
         /// </summary>
-        public override void Update(GameTime gametime, Entity[] texturedEntities)
+        public override void Update(GameTime gametime, Entity[] entities)
         {
             Movement(gametime);
 
             //graviystty
             this.Velocity.Y += (float)(2000 * gametime.ElapsedGameTime.TotalSeconds);
 
-            foreach (Entity entity in texturedEntities)
+            foreach (Entity entity in entities)
             {
                 if (entity != this)
                 {
