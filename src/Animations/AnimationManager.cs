@@ -31,7 +31,7 @@ namespace Momentum.Animations
                     _state = value;
                     // The texture name is "Owlet_" plus the state name, for example
                     // "Owlet_Running".
-                    this.Animation = new Animation(ContentLoader.GetTexture("Owlet_" + (_state).ToString()), GetCount(_state));
+                    this.Animation = new Animation(ContentLoader.GetTexture("Owlet_" + _state.ToString()), GetCount(_state));
                 }
             }
         }

@@ -78,7 +78,7 @@ namespace Momentum.Entitys
         {
             Movement(gametime);
 
-            //graviystty
+            //gravity
             this.Velocity.Y += (float)(2000 * gametime.ElapsedGameTime.TotalSeconds);
 
             foreach (Entity entity in entities)
